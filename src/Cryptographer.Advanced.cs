@@ -149,7 +149,10 @@ internal static class CryptoUtil
 
     public static void FillRandom(byte[] buffer)
     {
-        RandomNumberGenerator.Create().GetBytes(buffer);
+        using (RandomNumberGenerator rng = RandomNumberGenerator.Create())
+        {
+            rng.GetBytes(buffer);
+        }
     }
 
     public static void ClearBytes(byte[] buffer)
