@@ -181,7 +181,7 @@ internal static class CryptoUtil
                 if (cryptoStream != null)
                 {
                     cryptoStream.Close();
-                    ((IDisposable)cryptoStream).Dispose();
+                    cryptoStream.Dispose();
                 }
             }
         }

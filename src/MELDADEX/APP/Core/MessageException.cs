@@ -106,7 +106,7 @@ namespace MELDADEX.APP.Core
         {
         }
 
-        public CancelException() : base((string)null)
+        public CancelException() : base(null)
         {
         }
 
