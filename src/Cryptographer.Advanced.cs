@@ -70,8 +70,7 @@ internal class RijndaelCipher : IDisposable
 
     private static byte[] Transform(ICryptoTransform crypto, byte[] firstBytes)
     {
-        byte[] secondBytes = CryptoUtil.RunTransform(crypto, firstBytes);
-        return secondBytes;
+        return CryptoUtil.RunTransform(crypto, firstBytes);
     }
 
     private int CryptIVLen()
@@ -80,8 +79,7 @@ internal class RijndaelCipher : IDisposable
         {
             crypt.GenerateIV();
         }
-        int num = crypt.IV.Length;
-        return num;
+        return crypt.IV.Length;
     }
 
     private byte[] GetBufferAndSetCryptIV(byte[] encodedBytes)
