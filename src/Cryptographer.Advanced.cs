@@ -68,9 +68,9 @@ internal class RijndaelCipher : IDisposable
         return plainBytes;
     }
 
-    private static byte[] Transform(ICryptoTransform crypto, byte[] firstBytes)
+    private static byte[] Transform(ICryptoTransform crypto, byte[] inputBytes)
     {
-        return CryptoUtil.RunTransform(crypto, firstBytes);
+        return CryptoUtil.RunTransform(crypto, inputBytes);
     }
 
     private int CryptIVLen()
@@ -82,20 +82,20 @@ internal class RijndaelCipher : IDisposable
         return crypt.IV.Length;
     }
 
-    private byte[] GetBufferAndSetCryptIV(byte[] encodedBytes)
+    private byte[] GetBufferAndSetCryptIV(byte[] cipherBytes)
     {
-        byte[] saltValue = new byte[CryptIVLen()];
+        byte[] ivBytes = new byte[CryptIVLen()];
 
-        if (encodedBytes.Length < CryptIVLen() + 1)
+        if (cipherBytes.Length < CryptIVLen() + 1)
         {
             throw new CryptographicUnexpectedOperationException();
         }
 
-        byte[] plainBytes = new byte[encodedBytes.Length - CryptIVLen()];
-        Buffer.BlockCopy(encodedBytes, 0, saltValue, 0, CryptIVLen());
-        Buffer.BlockCopy(encodedBytes, CryptIVLen(), plainBytes, 0, plainBytes.Length);
-        crypt.IV = saltValue;
-        return plainBytes;
+        byte[] encodedBytes = new byte[cipherBytes.Length - CryptIVLen()];
+        Buffer.BlockCopy(cipherBytes, 0, ivBytes, 0, CryptIVLen());
+        Buffer.BlockCopy(cipherBytes, CryptIVLen(), encodedBytes, 0, encodedBytes.Length);
+        crypt.IV = ivBytes;
+        return encodedBytes;
     }
 
     #endregion Encryption

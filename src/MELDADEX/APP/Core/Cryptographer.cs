@@ -150,14 +150,14 @@ namespace MELDADEX.APP.Core
             return result;
         }
 
-        private static byte[] GetHash(byte[] plainBytesWithSaltBytes, byte[] saltValue)
+        private static byte[] GetHash(byte[] plainBytes, byte[] saltValue)
         {
-            AppendSaltIfNeeded(ref saltValue, ref plainBytesWithSaltBytes);
+            AppendSaltIfNeeded(ref saltValue, ref plainBytes);
 
             byte[] hashBytes = null;
             using (SHA256Managed hash = new SHA256Managed())
             {
-                hashBytes = hash.ComputeHash(plainBytesWithSaltBytes);
+                hashBytes = hash.ComputeHash(plainBytes);
             }
 
             AddSaltBytes(saltValue, ref hashBytes);
@@ -165,13 +165,13 @@ namespace MELDADEX.APP.Core
             return hashBytes;
         }
 
-        private static byte[] GetSaltValue(byte[] plainBytesWithSaltBytes)
+        private static byte[] GetSaltValue(byte[] hashBytes)
         {
             byte[] saltValue = null;
-            if (plainBytesWithSaltBytes.Length > 16)
+            if (hashBytes.Length > 16)
             {
                 saltValue = new byte[16];
-                Buffer.BlockCopy(plainBytesWithSaltBytes, 0, saltValue, 0, 16);
+                Buffer.BlockCopy(hashBytes, 0, saltValue, 0, 16);
             }
 
             return saltValue;
@@ -182,13 +182,13 @@ namespace MELDADEX.APP.Core
             hashBytes = CryptoUtil.ConcatBytes(saltValue, hashBytes);
         }
 
-        private static void AppendSaltIfNeeded(ref byte[] saltValue, ref byte[] hashBytes)
+        private static void AppendSaltIfNeeded(ref byte[] saltValue, ref byte[] plainBytes)
         {
             if (saltValue == null)
             {
                 saltValue = CryptoUtil.GenerateRandomBytes(16);
             }
-            hashBytes = CryptoUtil.ConcatBytes(saltValue, hashBytes);
+            plainBytes = CryptoUtil.ConcatBytes(saltValue, plainBytes);
         }
 
     }
